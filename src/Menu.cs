@@ -152,6 +152,7 @@ public class Menu : MonoBehaviour
     void IAP_Init()
     {
         AndroidInAppPurchaseManager.instance.AddProduct("unlock_snowyday");
+        AndroidInAppPurchaseManager.ActionProductPurchased -= OnProductPurchased;
         AndroidInAppPurchaseManager.ActionProductPurchased += OnProductPurchased;
         AndroidInAppPurchaseManager.ActionBillingSetupFinished += OnBillingConnected;
         AndroidInAppPurchaseManager.Instance.LoadStore();
