@@ -27,7 +27,8 @@ public static class Host
     public static void Launch()
     {
         Engine.levels[0] = BuildMenu;
-        Engine.levels[1] = Engine.levels[2] = BuildRoad;
+        Engine.levels[1] = () => BuildRoad(false);
+        Engine.levels[2] = () => BuildRoad(true);
         Engine.Launch(0);
         Engine.Frame();
         Print();
@@ -115,13 +116,21 @@ public static class Host
         }
     }
 
-    /// <summary>The level and each Text that is active and not on a hidden panel.</summary>
+    /// <summary>The level, then each Text and each Image with a picture that is active and not on a hidden panel.</summary>
     static void Print()
     {
         Console.WriteLine("level " + Application.loadedLevel);
-        foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Text>() != null && !Above(g, group => group.alpha == 0)))
+        foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy && !Above(g, group => group.alpha == 0)))
         {
-            Console.WriteLine($"  {g.name}: {g.GetComponent<Text>().text}");
+            if (g.GetComponent<Text>() != null)
+            {
+                Console.WriteLine($"  {g.name}: {g.GetComponent<Text>().text}");
+            }
+            else if (g.GetComponent<Image>()?.sprite != null)
+            {
+                Texture2D picture = g.GetComponent<Image>().sprite.texture;
+                Console.WriteLine($"  {g.name}: picture {picture.width}x{picture.height}");
+            }
         }
     }
 
@@ -185,10 +194,10 @@ public static class Host
     }
 
     /// <summary>
-    /// Levels 1 and 2. Lanes are 5 apart; the car starts between the middle lanes, clear of traffic,
+    /// Levels 1 and 2; level 1's music is kept across scenes, level 2's stops at game over. Lanes are 5 apart; the car starts between the middle lanes, clear of traffic,
     /// with its side triggers reaching the close-pass zones of cars in those lanes.
     /// </summary>
-    static void BuildRoad()
+    static void BuildRoad(bool musicStopsOnGameOver)
     {
         GameObject controller = Make("GamePlay");
         controller.AddComponent<GameSettings>();
@@ -219,10 +228,7 @@ public static class Host
         cam.AddComponent<Animation>();
         GameObject music = Make("Music");
         music.AddComponent<AudioSource>();
-        music.AddComponent<MusicManager>();
-        GameObject lastMusic = Make("GameMusic");
-        lastMusic.AddComponent<AudioSource>();
-        lastMusic.AddComponent<MusicManager>().stopOnGameOver = true;
+        music.AddComponent<MusicManager>().stopOnGameOver = musicStopsOnGameOver;
 
         play.ingamePanel = Make("InGame").AddComponent<CanvasGroup>();
         Transform ingame = play.ingamePanel.transform;

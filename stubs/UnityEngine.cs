@@ -238,10 +238,8 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(GameObject g) => g.transform.root.gameObject.kept = true;
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-
-        public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+        public static T FindObjectOfType<T>() where T : Object =>
+            Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).FirstOrDefault();
     }
 
     public sealed class GameObject : Object
