@@ -87,10 +87,12 @@ public class GameTests : IDisposable
     [Fact]
     public void MenuStartsAndLevel1Drives()
     {
-        Assert.Contains("level 1", Run("tap Play"));
+        Assert.Contains("level 1", Run("tap Play", "wait 3"));
         Assert.Equal(75, Kmh);
         Run("hold Up 3");
         Assert.True(Kmh > 100);
+        Run("wait 0.2");
+        Assert.InRange(Kmh, 80, 110);
         Run("wait 5");
         Assert.Equal(75, Kmh);
     }
@@ -276,11 +278,12 @@ public class GameTests : IDisposable
         {
             string[] before = { Shown("LeftText"), Shown("RightText") };
             Run("wait 0.1");
-            shown.AddRange(new[] { Shown("LeftText"), Shown("RightText") }.Where((text, side) => text != "" && text != before[side]));
+            shown.AddRange(new[] { Shown("LeftText"), Shown("RightText") }.Select((text, side) => text == "" || text == before[side] ? "" : "LR"[side] + text).Where(pass => pass != ""));
         }
-        Assert.Equal("+100", shown[0]);
-        Assert.Contains(shown, text => int.Parse(text) >= 300);
-        Assert.Equal(shown.Sum(int.Parse).ToString(), Shown("Score"));
+        Assert.Equal("+100", shown[0].Substring(1));
+        Assert.Contains(shown, pass => pass[0] == 'L' && int.Parse(pass.Substring(1)) >= 200);
+        Assert.Contains(shown, pass => pass[0] == 'R' && int.Parse(pass.Substring(1)) >= 200);
+        Assert.Equal(shown.Sum(pass => int.Parse(pass.Substring(1))).ToString(), Shown("Score"));
 
         Run("tap Pause", "wait 1.1");
         Assert.Equal("", Shown("LeftText") + Shown("RightText"));
