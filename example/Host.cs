@@ -116,10 +116,21 @@ public static class Host
         }
     }
 
-    /// <summary>The level, then each Text and each Image with a picture that is active and not on a hidden panel.</summary>
+    /// <summary>
+    /// The level, where the car and the road blocks are and how many cars are ahead, then each Text
+    /// and each Image with a picture that is active and not on a hidden panel.
+    /// </summary>
     static void Print()
     {
         Console.WriteLine("level " + Application.loadedLevel);
+        GameObject player = GameObject.FindGameObjectWithTag("Player");
+        if (player != null)
+        {
+            Vector3 at = player.transform.position;
+            var blocks = Engine.Objects.Where(g => g.GetComponent<GroundBlock>() != null).Select(g => g.transform.position.z);
+            int ahead = Engine.Objects.Count(g => g.tag == "Car" && g.transform.position.z > at.z);
+            Console.WriteLine($"  {player.name} at {at}, road blocks at z {string.Join(", ", blocks)}, {ahead} cars ahead");
+        }
         foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy && !Above(g, group => group.alpha == 0)))
         {
             if (g.GetComponent<Text>() != null)
