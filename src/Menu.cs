@@ -267,6 +267,7 @@ public class Menu : MonoBehaviour
         {
             //Coin kadar düş
             PlayerPrefs.SetInt("Coin", (PlayerPrefs.GetInt("Coin") - 5000));
+            coinText.text = PlayerPrefs.GetInt("Coin").ToString("n0");
             lockButton.gameObject.SetActive(false);
             PlayerPrefs.SetInt("SnowyDay", 1);
             snowButton.interactable = true;
@@ -284,6 +285,7 @@ public class Menu : MonoBehaviour
         {
             //Coin kadar düş
             PlayerPrefs.SetInt("Coin", (PlayerPrefs.GetInt("Coin") - 5000));
+            coinText.text = PlayerPrefs.GetInt("Coin").ToString("n0");
             lockButton_muscle.gameObject.SetActive(false);
             PlayerPrefs.SetInt("MuscleCar", 1);
             muscleButton.interactable = true;

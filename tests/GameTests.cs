@@ -136,7 +136,9 @@ public class GameTests : IDisposable
 
         Assert.Contains("Coins: You have: 5000", Run("relaunch"));
         Assert.False(Named("RateRewarded").GetComponent<Button>().interactable);
-        Run("tap LockMuscleCar", "relaunch");
+        Run("tap LockMuscleCar");
+        Assert.Equal("0", Shown("Coins"));
+        Run("relaunch");
         Assert.Equal(0, Coins);
         Assert.False(Named("LockMuscleCar").activeSelf);
         Run("tap MuscleCar");
