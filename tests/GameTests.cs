@@ -174,8 +174,8 @@ public class GameTests : IDisposable
                 Crash();
                 Run("tap Exit", "wait 0.1");
                 Assert.Null(GameObject.Find("AdImage"));
-                Run("relaunch", "wait 0.1", "tap AdReject");
-                Assert.Contains("AdImage: picture", output.ToString().Split("Quit").Last());
+                Assert.Contains("AdImage: picture", Run("relaunch", "wait 0.1"));
+                Run("tap AdReject");
                 Assert.Null(GameObject.Find("AdImage"));
             }
             finally
