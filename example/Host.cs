@@ -117,8 +117,8 @@ public static class Host
     }
 
     /// <summary>
-    /// The level, where the car and the road blocks are and how many cars are ahead, then each Text
-    /// and each Image with a picture that is active and not on a hidden panel.
+    /// The level, where the car and the road blocks are and how many cars are ahead, then each Text,
+    /// Toggle and Image with a picture that is active and not on a hidden panel.
     /// </summary>
     static void Print()
     {
@@ -136,6 +136,10 @@ public static class Host
             if (g.GetComponent<Text>() != null)
             {
                 Console.WriteLine($"  {g.name}: {g.GetComponent<Text>().text}");
+            }
+            else if (g.GetComponent<Toggle>() is Toggle toggle)
+            {
+                Console.WriteLine($"  {g.name}: {(toggle.isOn ? "on" : "off")}");
             }
             else if (g.GetComponent<Image>()?.sprite != null)
             {
