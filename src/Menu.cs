@@ -80,9 +80,12 @@ public class Menu : MonoBehaviour
     {
         if (Advertisement.IsReady())
         {
-            Advertisement.Show();
-            PlayerPrefs.SetInt("Coin", (PlayerPrefs.GetInt("Coin") + 250));
-            coinText.text = PlayerPrefs.GetInt("Coin").ToString("n0");
+            Advertisement.Show(new ShowOptions { resultCallback = result =>
+            {
+                if (result != ShowResult.Finished) return;
+                PlayerPrefs.SetInt("Coin", (PlayerPrefs.GetInt("Coin") + 250));
+                coinText.text = PlayerPrefs.GetInt("Coin").ToString("n0");
+            } });
             Analytics.gua.sendEventHit("Menu", "Unity Ads Rewarded showed", null, -1);
         }
         else

@@ -19,7 +19,20 @@ namespace UnityEngine.Advertisements
         }
 
         public static bool IsReady() => initialised;
-        public static void Show() => Debug.Log("Unity Ads: ad shown");
+
+        /// <summary>The ad plays to its end, unless the ADS_RESULT setting names another result (Skipped, Failed).</summary>
+        public static void Show(ShowOptions options)
+        {
+            Debug.Log("Unity Ads: ad shown");
+            options.resultCallback(Enum.TryParse(Environment.GetEnvironmentVariable("ADS_RESULT"), out ShowResult result) ? result : ShowResult.Finished);
+        }
+    }
+
+    public enum ShowResult { Failed, Skipped, Finished }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback;
     }
 }
 

@@ -24,6 +24,7 @@ public class GameTests : IDisposable
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
         Environment.SetEnvironmentVariable("http_proxy", null);
+        Environment.SetEnvironmentVariable("ADS_RESULT", null);
         AndroidInAppPurchaseManager.answerPaid = false;
         Input.acceleration = Vector3.zero;
         Random.InitState(7);
@@ -126,6 +127,10 @@ public class GameTests : IDisposable
         Assert.Contains("Open URL: market://details", Run("tap RateRewarded"));
         Assert.Equal(2000, Coins);
         Assert.Contains("RateRewarded can't be tapped", Run("tap RateRewarded"));
+        Environment.SetEnvironmentVariable("ADS_RESULT", "Skipped");
+        Run("tap RewardedAd");
+        Assert.Equal(2000, Coins);
+        Environment.SetEnvironmentVariable("ADS_RESULT", null);
         Assert.Contains("Unity Ads: ad shown", Run("tap RewardedAd"));
         Assert.Equal(2250, Coins);
         for (int i = 0; i < 11; i++) Run("tap RewardedAd");
