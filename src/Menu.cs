@@ -125,6 +125,11 @@ public class Menu : MonoBehaviour
         GooglePlayConnection.Instance.Connect();
     }
 
+    private void OnDestroy()
+    {
+        GooglePlayConnection.ActionConnectionResultReceived -= ActionConnectionResultReceived;
+    }
+
     private void ActionConnectionResultReceived(GooglePlayConnectionResult result)
     {
         if (result.IsSuccess)

@@ -231,6 +231,7 @@ namespace UnityEngine
             g.transform.parent?.children.Remove(g.transform);
             foreach (GameObject x in GameObject.Tree(g))
             {
+                if (!x.destroyed) foreach (MonoBehaviour b in x.components.OfType<MonoBehaviour>()) if (b.awoken) Engine.Send(b, "OnDestroy");
                 x.destroyed = true;
                 Engine.scene.Remove(x);
             }
