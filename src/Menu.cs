@@ -369,6 +369,7 @@ public class Menu : MonoBehaviour
         WWW www = new WWW("http://www.promo-ads.example/LandscapeAndroid.json");
         yield return www;
         wwwReklam = Serializer.Deserialize<Reklam>(www);
+        if (wwwReklam == null) yield break;
         Texture2D sprites;
         if (!PlayerPrefs.HasKey("AtTheBegin"))
         {
