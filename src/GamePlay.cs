@@ -156,18 +156,18 @@ public class GamePlay : MonoBehaviour
         int amount = 0;
         for (int i = 0; i < lanes.Length; i++)
         {   
-            bool b = Random.Range(0, 2) == 1;
+            bool carInLane = Random.Range(0, 2) == 1;
             // At most lanes.Length-1 cars per row, so at least one lane stays open.
-            if (b && amount < lanes.Length-1)
+            if (carInLane && amount < lanes.Length-1)
             {
                 amount++;
                 
                 // Each car is shifted by up to 7.5 units along the road so a row is not a straight
                 // wall.
                 float off = -7.5f + Random.Range(0f, 15f);
-                GameObject traffCar = Instantiate(carPrefabs[Random.Range(0, carPrefabs.Length)],
-                                                  new Vector3(lanes[i].transform.position.x, carY, zPos + off),
-                                                  Quaternion.identity) as GameObject;
+                Instantiate(carPrefabs[Random.Range(0, carPrefabs.Length)],
+                            new Vector3(lanes[i].transform.position.x, carY, zPos + off),
+                            Quaternion.identity);
             }
         }
     }
@@ -178,18 +178,18 @@ public class GamePlay : MonoBehaviour
         // submitted.
         if (!PlayerPrefs.HasKey("Best"))
         {
-            PlayerPrefs.SetInt("Best", Mathf.FloorToInt(score));
+            PlayerPrefs.SetInt("Best", score);
             f_newBest.text = string.Empty;
-            SA_Singleton<GooglePlayManager>.Instance.SubmitScoreById("YOUR_LEADERBOARD_ID", long.Parse(score.ToString()));
+            SA_Singleton<GooglePlayManager>.Instance.SubmitScoreById("YOUR_LEADERBOARD_ID", score);
         }
         else
         {
             // Uses <=, so tying the best also counts as a new best and resubmits.
-            if (PlayerPrefs.GetInt("Best") <= Mathf.FloorToInt(score))
+            if (PlayerPrefs.GetInt("Best") <= score)
             {
-                PlayerPrefs.SetInt("Best", Mathf.FloorToInt(score));
+                PlayerPrefs.SetInt("Best", score);
                 f_newBest.text = "New Best";
-                SA_Singleton<GooglePlayManager>.Instance.SubmitScoreById("YOUR_LEADERBOARD_ID", long.Parse(score.ToString()));
+                SA_Singleton<GooglePlayManager>.Instance.SubmitScoreById("YOUR_LEADERBOARD_ID", score);
             }
             else
             {
