@@ -153,7 +153,7 @@ public class Menu : MonoBehaviour
     void AdMob_Init()
     {
         AndroidAdMobController.instance.Init("YOUR_ADMOB_BANNER_UNIT_ID");
-        GoogleMobileAdBanner b = AndroidAdMobController.instance.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.SMART_BANNER); 
+        AndroidAdMobController.instance.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.SMART_BANNER); 
         
         
     }
@@ -370,7 +370,7 @@ public class Menu : MonoBehaviour
         yield return www;
         wwwReklam = Serializer.Deserialize<Reklam>(www);
         if (wwwReklam == null) yield break;
-        Texture2D sprites;
+        Texture2D texture;
         if (!PlayerPrefs.HasKey("AtTheBegin"))
         {
 
@@ -383,24 +383,24 @@ public class Menu : MonoBehaviour
 
                 isReady = true;
                 showOwnAd = true;
-                sprites = adimg.texture;
-                    Rect rec = new Rect(0, 0, sprites.width, sprites.height);
-                    Sprite.Create(sprites, rec, new Vector2(0, 0), 1);
-                adImage.sprite = Sprite.Create(sprites, rec, new Vector2(0, 0), 0.01f);
+                texture = adimg.texture;
+                    Rect rec = new Rect(0, 0, texture.width, texture.height);
+                    Sprite.Create(texture, rec, new Vector2(0, 0), 1);
+                adImage.sprite = Sprite.Create(texture, rec, new Vector2(0, 0), 0.01f);
 
             }
             else
             {
-                randomAd = (int)Mathf.Round(Random.Range(0, wwwReklam.quantity));
+                randomAd = Random.Range(0, wwwReklam.quantity);
                 WWW adimg = new WWW(wwwReklam.reklamlar[randomAd].image);
                 yield return adimg;
 
                 isReady = true;
                 showOwnAd = true;
-                sprites = adimg.texture;
-                    Rect rec = new Rect(0, 0, sprites.width, sprites.height);
-                    Sprite.Create(sprites, rec, new Vector2(0, 0), 1);
-                adImage.sprite = Sprite.Create(sprites, rec, new Vector2(0, 0), 0.01f);
+                texture = adimg.texture;
+                    Rect rec = new Rect(0, 0, texture.width, texture.height);
+                    Sprite.Create(texture, rec, new Vector2(0, 0), 1);
+                adImage.sprite = Sprite.Create(texture, rec, new Vector2(0, 0), 0.01f);
 
             }
 
@@ -417,24 +417,24 @@ public class Menu : MonoBehaviour
 
                 isReady = true;
                 showOwnAd = true;
-                sprites = adimg.texture;
-                    Rect rec = new Rect(0, 0, sprites.width, sprites.height);
-                    Sprite.Create(sprites, rec, new Vector2(0, 0), 1);
-                     adImage.sprite = Sprite.Create(sprites, rec, new Vector2(0, 0), 0.01f);
+                texture = adimg.texture;
+                    Rect rec = new Rect(0, 0, texture.width, texture.height);
+                    Sprite.Create(texture, rec, new Vector2(0, 0), 1);
+                     adImage.sprite = Sprite.Create(texture, rec, new Vector2(0, 0), 0.01f);
 
             }
             else
             {
-                randomAd = (int)Mathf.Round(Random.Range(0, wwwReklam.quantity));
+                randomAd = Random.Range(0, wwwReklam.quantity);
                 WWW adimg = new WWW(wwwReklam.reklamlar[randomAd].image);
                 yield return adimg;
 
                 isReady = true;
                 showOwnAd = true;
-                sprites = adimg.texture;
-                    Rect rec = new Rect(0, 0, sprites.width, sprites.height);
-                    Sprite.Create(sprites, rec, new Vector2(0, 0), 1);
-                        adImage.sprite = Sprite.Create(sprites, rec, new Vector2(0, 0), 0.01f);
+                texture = adimg.texture;
+                    Rect rec = new Rect(0, 0, texture.width, texture.height);
+                    Sprite.Create(texture, rec, new Vector2(0, 0), 1);
+                        adImage.sprite = Sprite.Create(texture, rec, new Vector2(0, 0), 0.01f);
 
             }
 

@@ -53,17 +53,11 @@ public abstract class SA_Singleton<T> where T : class, new()
 
 public enum GADBannerSize { SMART_BANNER }
 
-public class GoogleMobileAdBanner { }
-
 public class AndroidAdMobController : SA_Singleton<AndroidAdMobController>
 {
     public void Init(string bannerUnitId) => Debug.Log("AdMob: set up for " + bannerUnitId);
 
-    public GoogleMobileAdBanner CreateAdBanner(TextAnchor anchor, GADBannerSize size)
-    {
-        Debug.Log($"AdMob: {size} banner at {anchor}");
-        return new GoogleMobileAdBanner();
-    }
+    public void CreateAdBanner(TextAnchor anchor, GADBannerSize size) => Debug.Log($"AdMob: {size} banner at {anchor}");
 
     public void SetInterstisialsUnitID(string unitId) => Debug.Log("AdMob: interstitial unit " + unitId);
     public void LoadInterstitialAd() => Debug.Log("AdMob: interstitial loaded");
