@@ -64,8 +64,8 @@ public class CarController : BaseController
 		if ( gameplay.gameSettings.controlType == GameSettings.ControlType.Accelerometer )
 		{
 			// Tilt bands: under 0.1 steers not at all, then a quarter, half and full xSpeed. A
-			// tilt of exactly 0.1 or 1.0 or above matches no band and keeps the previous sideways
-			// speed.
+			// tilt of exactly 0.1 takes the half band; 1.0 or above matches no band and keeps the
+			// previous sideways speed.
 			float accelX = Mathf.Abs(Input.acceleration.x);
 			if (accelX < 0.1f) {
 				speed = new Vector3(0, 0, speed.z);
